@@ -1,0 +1,24 @@
+using Jalronor.PeerReview.Myprofile.Domain.Model;
+using System.Collections.Generic;
+
+namespace Jalronor.PeerReview.Myprofile.Application.Interface
+{
+   /// <summary>
+   /// Inserts return bool except the manuscript insert, which returns a string.
+   /// </summary>
+   public interface IPeerReviewValidationServices
+    {
+        public bool InsertBookReviewInfo(BookReview bookReview);
+        public string InsertManuscriptReviewInfo(ManuscriptReview manuscriptReview);
+        public bool InsertConferenceReviewInfo(ConferenceReview conferenceReview);
+        public List<BookReview> GetbookreviewInfo(int UserId);
+        public List<ManuscriptReview> GetManuscriptreviewInfo(int UserId);
+        public List<ConferenceReview> GetConferencereviewInfo(int UserId);
+        /// <summary>
+        /// Delete keys are text fields, not ids, so implementations match by value.
+        /// </summary>
+        public bool DeleteManulScript(string journalname);
+        public bool DeleteConfrence(string ManuaScriptId, string Confrence);
+        public bool DeleteBook(string BooKVolumnTitle);
+    }
+}

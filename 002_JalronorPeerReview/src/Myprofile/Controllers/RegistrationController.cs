@@ -1,0 +1,247 @@
+using Jalronor.PeerReview.Myprofile.Application.Interface;
+using Jalronor.PeerReview.Myprofile.Domain.Model.DtoRegistration;
+using Microsoft.AspNetCore.Mvc;
+
+namespace Jalronor.Peerreview.Myprofile.Controllers
+{
+    [Route("api/[controller]")]
+    [ApiController]
+    public class RegistrationController : ControllerBase
+    {
+        public readonly IRegistrationInfo _reji;
+
+        public RegistrationController(IRegistrationInfo reji)
+        {
+            _reji = reji;
+        }
+
+        [HttpPost("insert")]
+        public IActionResult InsertUser([FromBody] UserInfo user)
+        {
+            if (user == null)
+            {
+                return BadRequest("User information is required.");
+            }
+
+            try
+            {
+                var responseMessage = _reji.InsertUserInfo(user);
+
+                if (responseMessage == "sucess")
+                {
+                    var currentdatetime = DateTime.Now.ToString("ddmmyyyyhhss");
+                    _reji.InsertTokenForCreatePass(user.Email, currentdatetime);
+                    _reji.SendEmail(user.Email, user.FirstName, user.LastName, currentdatetime);
+
+                    return Ok("true");
+                }
+                else
+                {
+                    return Ok("Duplicate");
+                }
+
+            }
+            catch (Exception ex)
+            {
+                if (ex.ToString().Contains("UNIQUE KEY constraint 'UQ_UserInfo_Email"))
+                {
+                    return StatusCode(400, new
+                    {
+                        Message = "Duplicate Eamil Id is not accepted!",
+                        Error = ex.Message // Include the exception message for debugging
+                    });
+                }
+                return BadRequest("false");
+            }
+        }
+
+
+
+        //Add user from google sign on
+        [HttpPost("insertGsignOn")]
+        public IActionResult InsertUserForgmail(GsignOn gsign)
+        {
+            bool result = _reji.AddUserUsingGSignOn(gsign);
+
+            if (result)
+            {
+                return Ok(true);
+            }
+            else
+            {
+                return Ok(false);
+            }
+        }
+
+
+
+
+        //Get particular user information
+
+        [HttpGet("Get")]
+
+        public IActionResult GetUserById(string EmailId)
+        {
+
+            if (EmailId == null)
+            {
+                return Ok("Please enter the valid ID");
+            }
+
+            var user = _reji.GetuserInfo(EmailId);
+            return Ok(user);
+
+        }
+
+
+        //insert in basicuserInfo table
+        [HttpPost("AddBasicUser")]
+        public IActionResult AddBasicuserInfo(BasicUserInfo info)
+        {
+            bool result = _reji.AddBasicUserInfo(info);
+
+            if (result)
+            {
+                return Ok(true);
+            }
+            else
+            {
+                return Ok(false);
+            }
+        }
+
+
+
+
+        //Get basic user info table
+
+        [HttpGet("GetbasucUserInfo")]
+
+        public IActionResult GetBAsicUser(string EmailId)
+        {
+            if (EmailId == null)
+            {
+                return BadRequest("Please enter valid email ID");
+            }
+            var basicuser = _reji.GetBasicUser(EmailId);
+            return Ok(basicuser);
+
+
+        }
+
+
+
+        //Send Mail ForgotPassword
+
+        [HttpGet("ForgotPassword")]
+        public IActionResult ForgotPassword(string EmailId)
+        {
+            var checkclient = _reji.checkuser(EmailId);
+
+            if(checkclient)
+            {
+                var Username=_reji.GetUserNameForgotPass(EmailId);
+                var currentdatetime = DateTime.Now.ToString("ddmmyyyyhhss");
+
+                if (EmailId == null)
+                {
+                    return BadRequest("Please enter valid email ID");
+
+                }
+                _reji.InsertTokenForCreatePass(EmailId, currentdatetime);
+                _reji.ForgotSendEmail(EmailId,currentdatetime, Username);
+
+                return Ok(true);
+            }
+
+            return Ok("Invalid User");
+
+        }
+
+        // Get ORCID by UserId
+        [HttpGet("GetOrcid")]
+        public IActionResult Getorcid(int UserId)
+        {
+            var basicuser = _reji.Getorcid(UserId);
+            return Ok(basicuser);
+        }
+
+
+        //Forgot Password Complete
+        [HttpPut("ForgotPassword")]
+        public IActionResult ForgorPassword(string EmailId, string Password, string Token)
+        {
+            if (string.IsNullOrWhiteSpace(EmailId) || string.IsNullOrWhiteSpace(Token))
+            {
+                return Ok(false);
+            }
+
+            var tokenMail = _reji.ValidateMailOnTokenForgotPassword(Token);
+            if (!string.Equals(Convert.ToString(tokenMail), EmailId, StringComparison.OrdinalIgnoreCase))
+            {
+                return Ok(false);
+            }
+
+            bool result = _reji.ForgotPassword(EmailId, Password);
+
+            if (result)
+            {
+                return Ok(true);
+            }
+            else
+            {
+                return Ok(false);
+            }
+        }
+
+        [HttpGet("GetMailForgotPassWord")]
+
+        public IActionResult GetMail(string Token)
+        {
+            var mail = _reji.ValidateMailOnTokenForgotPassword(Token);
+            return Ok(mail);
+        }
+
+
+        [HttpPost("updateOrcid")]
+        public IActionResult UpdateOrcid([FromBody] OrcidUpdateRequest request)
+        {
+            if (request == null || request.UserId <= 0 || string.IsNullOrWhiteSpace(request.Orcid))
+            {
+                return BadRequest(new { Success = false, Message = "Invalid UserId or OrcidId." });
+            }
+
+            var result = _reji.AddOrcid(request.UserId, request.Orcid, request.DOI);
+
+            if (result)
+            {
+                return Ok(new { Success = true, Message = "Orcid and DOI updated successfully." });
+            }
+            else
+            {
+                return StatusCode(500, new { Success = false, Message = "Failed to update Orcid and DOI." });
+            }
+        }
+
+
+        [HttpGet("GetColour")]
+        public IActionResult GetColourName(int userId)
+        {
+            if (userId <= 0)
+            {
+                return BadRequest("Please enter a valid ID.");
+            }
+
+            var user = _reji.GetColour(userId);
+
+            if (user == null)
+            {
+                return NotFound("No data found for the given user ID.");
+            }
+
+            return Ok(user);
+        }
+
+
+    }
+}

@@ -1,0 +1,40 @@
+using Jalronor.PeerReview.Myprofile.Domain.Model;
+using System.Collections.Generic;
+
+namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Interface
+{
+    /// <summary>
+    /// Book, manuscript and conference review records for a user; inserts mostly report success as
+    /// a bool.
+    /// </summary>
+    public interface IPeerReviewValidationRepo
+    {
+        bool InsertBookReviewInfo(BookReview bookReview);
+
+        /// <summary>
+        /// Returns a string rather than a bool, unlike the other inserts.
+        /// </summary>
+        string InsertManuscriptReviewInfo(ManuscriptReview manuscriptReview);
+
+        bool InsertConferenceReviewInfo(ConferenceReview conferenceReview);
+
+        List<BookReview> GetbookreviewInfo(int UserId);
+
+        List<ManuscriptReview> GetManuscriptreviewInfo(int UserId);
+        List<ConferenceReview> GetConferencereviewInfo(int UserId);
+        /// <summary>
+        /// Deletes are keyed by names or titles, not by user id.
+        /// </summary>
+        bool DeleteManulScript(string journalname);
+
+        bool DeleteConfrence(string ManuaScriptId, string Confrence);
+
+
+        bool DeleteBook(string BooKVolumnTitle);
+
+
+
+
+
+    }
+}
