@@ -8,7 +8,7 @@ namespace Jalronor.PeerReview.Myprofile.Application.Interface
   public interface IInstitution
     {
         public bool InsertInstitutional(DtoInstitution institution);
-        public DtoInstitution GetInstitution(int id);
+        public List<DtoInstitution> GetInstitution(int id);
         public bool updateInstituionalCheck(int userinfoId,bool status);
         public bool getCheckBocstatus(int userinfo);
     }

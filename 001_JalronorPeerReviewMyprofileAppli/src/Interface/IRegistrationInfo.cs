@@ -1,5 +1,5 @@
 using Jalronor.PeerReview.Myprofile.Domain.Model;
-using static Jalronor.PeerReview.Myprofile.Domain.Model.DtoRegistration;
+using Jalronor.PeerReview.Myprofile.Domain.Model.DtoRegistration;
 
 namespace Jalronor.PeerReview.Myprofile.Application.Interface
 {
@@ -16,12 +16,16 @@ namespace Jalronor.PeerReview.Myprofile.Application.Interface
         /// <summary>
         /// Confirmation mail takes first name before token, the opposite of ForgotSendEmail.
         /// </summary>
-        public void SendEmail(string emailId,string firstName,string Token);
+        public void SendEmail(string emailId,string firstName,string lastname,string Token);
         public void ForgotSendEmail(string emailId, string Token,string firstname);
         public bool InsertTokenForCreatePass(string Token,string EmailId);
         public BasicUserInfo1 Getorcid(int UserId);
         public bool ForgotPassword(string EmailId,string password);
         public string ValidateMailOnTokenForgotPassword(string Token);
         public string GetUserNameForgotPass(string Email);
+        public bool checkuser(string EmailId);
+        public bool AddOrcid(int userId,string orcid,string DOI);
+        public List<Dtocolour> GetColour(int userId);
+        public bool AddUserUsingGSignOn(GsignOn signon);
     }
 }

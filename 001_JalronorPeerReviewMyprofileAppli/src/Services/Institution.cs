@@ -19,7 +19,7 @@ namespace Jalronor.PeerReview.Myprofile.Application.Services
         {
             return _insti.InsertInstitutional(institution);
         }
-        public DtoInstitution GetInstitution(int id)
+        public List<DtoInstitution> GetInstitution(int id)
         {
             return _insti.GetInstitution(id);
         }

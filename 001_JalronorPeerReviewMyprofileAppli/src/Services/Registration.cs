@@ -1,7 +1,7 @@
 using Jalronor.PeerReview.Myprofile.Application.Interface;
 using Jalronor.PeerReview.Myprofile.Domain.Model;
 using Jalronor.PeerReview.Myprofile.Infrastructurres.Interface;
-using static Jalronor.PeerReview.Myprofile.Domain.Model.DtoRegistration;
+using Jalronor.PeerReview.Myprofile.Domain.Model.DtoRegistration;
 
 namespace Jalronor.PeerReview.Myprofile.Application.Services
 {
@@ -39,9 +39,9 @@ namespace Jalronor.PeerReview.Myprofile.Application.Services
         /// <summary>
         /// Returns nothing, so a failed send can only show up as an exception from the repository.
         /// </summary>
-        public void SendEmail(string emailId,string firstName,string Token)
+        public void SendEmail(string emailId,string firstName,string lastname,string Token)
         {
-            _regi.SendEmail(emailId,firstName,Token);
+            _regi.SendEmail(emailId,firstName,lastname,Token);
         }
         /// <summary>
         /// The argument order differs from SendEmail: token comes before first name here.
@@ -79,6 +79,22 @@ namespace Jalronor.PeerReview.Myprofile.Application.Services
         public string GetUserNameForgotPass(string Email) 
         {
             return _regi.GetUserNameForgotPass(Email);
+        }
+        public bool checkuser(string EmailId)
+        {
+            return _regi.checkuser(EmailId);
+        }
+        public bool AddOrcid(int userId,string orcid,string DOI)
+        {
+            return _regi.AddOrcid(userId,orcid,DOI);
+        }
+        public List<Dtocolour> GetColour(int userId)
+        {
+            return _regi.GetColour(userId);
+        }
+        public bool AddUserUsingGSignOn(GsignOn signon)
+        {
+            return _regi.AddUserUsingGSignOn(signon);
         }
     }
 }

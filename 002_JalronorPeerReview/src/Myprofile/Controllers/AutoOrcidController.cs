@@ -37,7 +37,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         }
 
 
-        [HttpGet("GetManualScript ")]
+        [HttpGet("GetManualScript")]
 
         public IActionResult GetAutoManulData(string OrcidId)
         {
@@ -49,7 +49,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             }
             return Ok(false);
         }
-        [HttpGet("GetBook ")]
+        [HttpGet("GetBook")]
         public IActionResult GetBookData(string OrcidId)
         {
             var scope = _auto.GetBookByOrcid(OrcidId);

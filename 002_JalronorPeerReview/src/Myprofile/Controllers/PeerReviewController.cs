@@ -3,6 +3,9 @@ using Jalronor.PeerReview.ORCIDname.Controllers;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using System.Text.Json;
+using PeerReviewmanuscriptmanualDto = Jalronor.PeerReview.Myprofile.Domain.Model.ManuscriptReview;
+using PeerReviewBookDto = Jalronor.PeerReview.Myprofile.Domain.Model.BookReview;
+using PeerReviewConferenceDto = Jalronor.PeerReview.Myprofile.Domain.Model.ConferenceReview;
 
 namespace Jalronor.Peerreview.Myprofile.Controllers
 {
@@ -615,5 +618,19 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             return Path.GetFullPath(path).StartsWith(root, StringComparison.Ordinal);
         }
 
+    }
+
+    public class PeerReviewMSPublishedArticleDto
+    {
+        public int Id { get; set; }
+        public int UserId { get; set; }
+        public string OrcidId { get; set; }
+    }
+
+    public class AttachmentDto
+    {
+        public string FileName { get; set; }
+        public string Size { get; set; }
+        public string FullPath { get; set; }
     }
 }

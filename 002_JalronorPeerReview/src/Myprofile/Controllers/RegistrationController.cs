@@ -244,4 +244,11 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
 
 
     }
+
+    public class OrcidUpdateRequest
+    {
+        public int UserId { get; set; }
+        public string Orcid { get; set; }
+        public string DOI { get; set; }
+    }
 }

@@ -1,6 +1,7 @@
 using jalroNor.PeerReview.Myprofile.Appliccation.Interface;
 using jalroNor.PeerReview.Myprofile.Appliccation.Repository;
 using Jalronor.PeerReview.Myprofile.Domain.Model;
+using Jalronor.PeerReview.Myprofile.Domain.Model.Base;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using Jalronor.PeerReview.Myprofile.Domain.Model;
 using Jalronor.PeerReview.Myprofile.Domain.Model.Base;
 using System.Collections.Generic;
+using DtoRegistration = Jalronor.PeerReview.Myprofile.Domain.Model.DtoRegistration;
 
 namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Interface
 {

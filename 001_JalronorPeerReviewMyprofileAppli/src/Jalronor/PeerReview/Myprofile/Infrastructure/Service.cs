@@ -2,6 +2,7 @@ using jalroNor.PeerReview.Myprofile.Application.Interface;
 using jalroNor.PeerReview.Myprofile.Infrastructure;
 using jalroNor.PeerReview.Myprofile.Appliccation.Interface;
 using Jalronor.PeerReview.Myprofile.Domain.Model;
+using Jalronor.PeerReview.Myprofile.Domain.Model.Base;
 using System.Collections.Generic;
 
 namespace jalroNor.PeerReview.Myprofile.Infrastructure
@@ -27,7 +28,7 @@ namespace jalroNor.PeerReview.Myprofile.Infrastructure
         {
             return _repo.AddLogin(users);
         }
-        public string ValidateUserLogin(string Username,string Password)
+        public validateUser ValidateUserLogin(string Username,string Password)
         {
             return _repo.ValidateUserLogin(Username,Password);
         }
@@ -53,6 +54,14 @@ namespace jalroNor.PeerReview.Myprofile.Infrastructure
         public string ValidateMailOnToken(string Token)
         {
            return _repo.ValidateMailOnToken(Token);
+        }
+        public string ValidateUserOldPassword(int UserId, string Email, string OldPassword, string NewPassword)
+        {
+            return _repo.ValidateUserOldPassword(UserId, Email, OldPassword, NewPassword);
+        }
+        public string GetLookupJson(string zipFilePath)
+        {
+            return _repo.GetLookupJson(zipFilePath);
         }
     }
 }
