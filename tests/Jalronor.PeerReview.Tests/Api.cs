@@ -36,7 +36,7 @@ namespace Jalronor.PeerReview.Tests
             using var db = new SqliteConnection("Data Source=" + Environment.GetEnvironmentVariable("STANDIN_DB"));
             db.Open();
             using var command = db.CreateCommand();
-            command.CommandText = "SELECT Token FROM PasswordToken WHERE EmailId = $0";
+            command.CommandText = "SELECT Token FROM PasswordToken WHERE EmailId = $0 ORDER BY rowid DESC LIMIT 1";
             command.Parameters.AddWithValue("$0", email);
             return (string)command.ExecuteScalar();
         }
