@@ -12,4 +12,5 @@ trap 'kill $standins' EXIT
 for port in 14333 5081; do
   for _ in $(seq 120); do (echo > /dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.5; done
 done
+kill -0 $standins 2>/dev/null || { cat .run/standins-test.log; exit 1; }
 STANDIN_DB="$PWD/.run/test.db" dotnet test JalronorPeerReview.slnx --no-build "$@"
