@@ -20,7 +20,12 @@ namespace Jalronor.PeerReview.Tests
         public T Service<T>() => Services.CreateScope().ServiceProvider.GetRequiredService<T>();
 
         /// <summary>Puts rows that nothing in the program writes straight into the stand-in's SQLite file.</summary>
-        public static void Sql(string sql, params object[] values)
+        public static void Sql(string sql, params object[] values) => Run(sql, values, command => command.ExecuteNonQuery());
+
+        public static string Token(string email) =>
+            (string)Run("SELECT Token FROM PasswordToken WHERE EmailId = $0 ORDER BY rowid DESC LIMIT 1", new object[] { email }, command => command.ExecuteScalar());
+
+        static object Run(string sql, object[] values, Func<SqliteCommand, object> execute)
         {
             using var db = new SqliteConnection("Data Source=" + Environment.GetEnvironmentVariable("STANDIN_DB"));
             db.Open();
@@ -28,17 +33,7 @@ namespace Jalronor.PeerReview.Tests
             command.CommandText = sql;
             for (int i = 0; i < values.Length; i++)
                 command.Parameters.AddWithValue("$" + i, values[i]);
-            command.ExecuteNonQuery();
-        }
-
-        public static string Token(string email)
-        {
-            using var db = new SqliteConnection("Data Source=" + Environment.GetEnvironmentVariable("STANDIN_DB"));
-            db.Open();
-            using var command = db.CreateCommand();
-            command.CommandText = "SELECT Token FROM PasswordToken WHERE EmailId = $0 ORDER BY rowid DESC LIMIT 1";
-            command.Parameters.AddWithValue("$0", email);
-            return (string)command.ExecuteScalar();
+            return execute(command);
         }
 
         public static string NewEmail() => $"user{Guid.NewGuid():N}@example.org";
