@@ -5,7 +5,7 @@
 # 002_JalronorPeerReview/data/.
 set -eu
 cd "$(dirname "$0")"
-/usr/bin/python3 -c 'import aiosmtpd' 2>/dev/null || apt-get install -y python3-aiosmtpd
+/usr/bin/python3 -c 'import aiosmtpd' 2>/dev/null || { apt-get update && apt-get install -y python3-aiosmtpd; }
 dotnet build JalronorPeerReview.slnx
 mkdir -p .run
 trap 'kill $(jobs -p) 2>/dev/null' EXIT

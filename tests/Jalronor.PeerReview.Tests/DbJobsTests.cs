@@ -19,17 +19,20 @@ namespace Jalronor.PeerReview.Tests
         [Fact]
         public async Task AddLoginSetsThePasswordOfARegisteredUserOnly()
         {
-            string email = Api.NewEmail(), other = Api.NewEmail();
+            string email = Api.NewEmail(), other = Api.NewEmail(), third = Api.NewEmail();
             await api.Register(email);
             await api.Register(other);
+            await api.Register(third);
             var http = api.Http;
 
             Assert.True(await (await http.PostAsJsonAsync("api/Login/Add", new { EmailId = email, Password = "pw-1" })).Content.ReadFromJsonAsync<bool>());
             Assert.False(await (await http.PostAsJsonAsync("api/Login/Add", new { EmailId = Api.NewEmail(), Password = "pw-1" })).Content.ReadFromJsonAsync<bool>());
             Assert.True(api.Service<IRepository>().InsertLoginEntry(other, "pw-2"));
+            Assert.True(api.Service<IRepository>().InsertPassword(third, "pw-3"));
 
             Assert.Equal("Success", (await Login(http, email, "pw-1")).GetProperty("status").GetString());
             Assert.Equal("Success", (await Login(http, other, "pw-2")).GetProperty("status").GetString());
+            Assert.Equal("Success", (await Login(http, third, "pw-3")).GetProperty("status").GetString());
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace Jalronor.PeerReview.Tests
         }
 
         [Fact]
-        public async Task ListFilesNamesEveryFileOfTheUser()
+        public async Task ListFilesNamesEveryFileOfTheUserAndLinksIt()
         {
             int user = Api.NewId();
             var http = api.Http;
@@ -64,6 +64,8 @@ namespace Jalronor.PeerReview.Tests
             var files = await http.GetFromJsonAsync<JsonElement>($"api/FileUpload/listFiles?userId={user}");
 
             Assert.Equal(new[] { "a.pdf", "b.pdf" }, files.EnumerateArray().Select(f => f.GetProperty("fileName").GetString()).Order());
+            Assert.Equal("b", await http.GetStringAsync("api/FileUpload/" + files.EnumerateArray().Single(f => f.GetProperty("fileName").GetString() == "b.pdf").GetProperty("fileLink").GetString()));
+            Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync($"api/FileUpload/getFile?userId={user}&fileName=c.pdf")).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync($"api/FileUpload/listFiles?userId={Api.NewId()}")).StatusCode);
         }
 

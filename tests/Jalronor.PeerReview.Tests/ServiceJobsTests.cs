@@ -75,7 +75,7 @@ namespace Jalronor.PeerReview.Tests
 
         static Publication Publication(int user) => new Publication
         {
-            UserInfoID = user, DOI = new List<string> { "10.5555/a" }, Experties = new List<string> { "Ecology" }, ArticleNo = 12,
+            UserInfoID = user, DOI = new List<string> { "10.5555/a", "10.5555/b" }, Experties = new List<string> { "Ecology" }, ArticleNo = 12,
             RejectedPublisher = new List<string> { "Pub X" }, RejectedJournal = new List<string> { "J X" },
             MeshKeyWord = new List<string> { "Plants" }, IsAffiliated = true, ExperienceIn = "Reviews", JournalName = "J A",
             TurnaroundTime = "2 weeks", Frequency = "Monthly", Interest = "High", IsSummaryReceive = false, ReviewType = "Open",
@@ -91,7 +91,7 @@ namespace Jalronor.PeerReview.Tests
             Assert.True(publications.InsertPublication(Publication(user)));
             var stored = publications.GetPublication(user);
 
-            Assert.Equal(new[] { "10.5555/a" }, stored.DOI);
+            Assert.Equal(new[] { "10.5555/a", "10.5555/b" }, stored.DOI);
             Assert.Equal((12, true, false, "Yes"), (stored.ArticleNo, stored.IsAffiliated, stored.IsSummaryReceive, stored.IsReward));
             Assert.Equal("J A", stored.JournalName);
             Assert.Null(publications.GetPublication(Api.NewId()).DOI);

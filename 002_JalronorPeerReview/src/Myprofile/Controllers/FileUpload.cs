@@ -94,6 +94,21 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             return Ok(files);
         }
 
+        [HttpGet("getFile")]
+        public IActionResult GetFile(int userId, string fileName)
+        {
+            var userFolder = Path.Combine(BasePath.ToString(), userId.ToString());
+            var filePath = Path.Combine(userFolder, fileName);
+
+            if (!IsInsideFolder(userFolder, filePath))
+                return BadRequest("Invalid file name.");
+
+            if (!System.IO.File.Exists(filePath))
+                return NotFound("File not found.");
+
+            return File(System.IO.File.ReadAllBytes(filePath), "application/octet-stream", fileName);
+        }
+
         [HttpDelete("DeleteFile")]
         public IActionResult DeleteFile(string filename, int UserId)
         {

@@ -203,12 +203,9 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
             }
         }
 
-        /// <summary>
-        /// Does not touch the database and always returns true.
-        /// </summary>
         public bool InsertPassword(string EmailId, string Password)
         {
-            return true;
+            return InsertLoginEntry(EmailId, Password);
         }
 
         /// <summary>

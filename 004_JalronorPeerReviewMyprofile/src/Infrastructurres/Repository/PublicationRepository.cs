@@ -22,14 +22,12 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                     command.CommandType = System.Data.CommandType.StoredProcedure;
                     // Add parameters
                     command.Parameters.AddWithValue("@UserInfoID", publication.UserInfoID);
-                    // Only the first entry of each list is sent, so a DOI list of ["x", "y"]
-                    // stores just "x". The same holds for the next four list parameters.
-                    command.Parameters.AddWithValue("@DOI", publication.DOI?.FirstOrDefault());
-                    command.Parameters.AddWithValue("@Experties", publication.Experties?.FirstOrDefault());
+                    command.Parameters.AddWithValue("@DOI", publication.DOI == null ? null : string.Join(",", publication.DOI));
+                    command.Parameters.AddWithValue("@Experties", publication.Experties == null ? null : string.Join(",", publication.Experties));
                     command.Parameters.AddWithValue("@ArticleNo", publication.ArticleNo);
-                    command.Parameters.AddWithValue("@RejectedPublisher", publication.RejectedPublisher?.FirstOrDefault());
-                    command.Parameters.AddWithValue("@RejectedJournal", publication.RejectedJournal?.FirstOrDefault());
-                    command.Parameters.AddWithValue("@MeshKeyWord", publication.MeshKeyWord?.FirstOrDefault());
+                    command.Parameters.AddWithValue("@RejectedPublisher", publication.RejectedPublisher == null ? null : string.Join(",", publication.RejectedPublisher));
+                    command.Parameters.AddWithValue("@RejectedJournal", publication.RejectedJournal == null ? null : string.Join(",", publication.RejectedJournal));
+                    command.Parameters.AddWithValue("@MeshKeyWord", publication.MeshKeyWord == null ? null : string.Join(",", publication.MeshKeyWord));
                     command.Parameters.AddWithValue("@IsAffiliated", publication.IsAffiliated);
                     command.Parameters.AddWithValue("@ExperienceIn", publication.ExperienceIn);
                     command.Parameters.AddWithValue("@JournalName", publication.JournalName);
