@@ -149,9 +149,9 @@ CREATE TABLE IF NOT EXISTS OrcidReview (OrcidId TEXT, ReviewType TEXT, Sources T
         ["spGetBookReview"] = new[] { "SELECT * FROM BookReview WHERE UserId = @UserId ORDER BY Id" },
         ["spGetManuscript"] = new[] { "SELECT * FROM ManuscriptReview WHERE UserId = @UserId ORDER BY Id" },
         ["spGetConferenceReview"] = new[] { "SELECT * FROM ConferenceReview WHERE UserId = @UserId ORDER BY Id" },
-        ["spDeleteManualScriptReview"] = new[] { "DELETE FROM ManuscriptReview WHERE JournalName = @JournalName" },
-        ["spDeleteConfrence"] = new[] { "DELETE FROM ConferenceReview WHERE ManuscriptId = @ManualScriptId AND ConferenceTitle = @ConferenceTitle" },
-        ["spDeleteBookReview"] = new[] { "DELETE FROM BookReview WHERE BooKVolumnTitle = @BooKVolumnTitle" },
+        ["spDeleteManualScriptReview"] = new[] { "DELETE FROM ManuscriptReview WHERE UserId = @UserId AND JournalName = @JournalName" },
+        ["spDeleteConfrence"] = new[] { "DELETE FROM ConferenceReview WHERE UserId = @UserId AND ManuscriptId = @ManualScriptId AND ConferenceTitle = @ConferenceTitle" },
+        ["spDeleteBookReview"] = new[] { "DELETE FROM BookReview WHERE UserId = @UserId AND BooKVolumnTitle = @BooKVolumnTitle" },
         ["spInsertPublicationData"] = new[]
         {
             @"INSERT OR REPLACE INTO Publication (UserInfoID, DOI, Experties, ArticleNo, RejectedPublisher, RejectedJournal, MeshKeyWord,

@@ -86,7 +86,8 @@ namespace Jalronor.PeerReview.Tests
             var http = api.Http;
             await http.PostAsJsonAsync("api/Login/Add", new { EmailId = email, Password = "old" });
 
-            Assert.True(await (await http.PutAsync($"api/Login/UpdatePassword?EmailId={email}&password=new", null)).Content.ReadFromJsonAsync<bool>());
+            Assert.False(await (await http.PutAsync($"api/Login/UpdatePassword?EmailId={email}&password=other&Token=no-such-token", null)).Content.ReadFromJsonAsync<bool>());
+            Assert.True(await (await http.PutAsync($"api/Login/UpdatePassword?EmailId={email}&password=new&Token={Api.Token(email)}", null)).Content.ReadFromJsonAsync<bool>());
 
             Assert.Equal("Success", (await Login(http, email, "new")).GetProperty("status").GetString());
             Assert.NotEqual("Success", (await Login(http, email, "old")).GetProperty("status").GetString());

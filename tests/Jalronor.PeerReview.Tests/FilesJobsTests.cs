@@ -174,6 +174,7 @@ namespace Jalronor.PeerReview.Tests
 
             Assert.Equal("One", (await http.GetFromJsonAsync<JsonElement>($"api/PeerReview/getDOI?doi={one}")).GetProperty("title").GetString());
             Assert.Equal("Two", (await http.GetFromJsonAsync<JsonElement>($"api/PeerReview/getDOI?doi={two}")).GetProperty("title").GetString());
+            Assert.Equal("Two", (await http.GetFromJsonAsync<JsonElement>($"api/PeerReview/getDOI?doi={two.Replace('_', '/')}")).GetProperty("title").GetString());
             Assert.Equal(HttpStatusCode.BadRequest, (await http.GetAsync("api/PeerReview/getDOI?doi=")).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync("api/PeerReview/getDOI?doi=10.5555_unknown")).StatusCode);
         }
@@ -263,6 +264,7 @@ namespace Jalronor.PeerReview.Tests
             Assert.Equal(new[] { "2:PhD" }, left.EnumerateArray().Select(e => $"{e.GetProperty("id")}:{e.GetProperty("degree")}"));
             Assert.Equal(HttpStatusCode.NotFound, (await http.PostAsJsonAsync("api/GetOrcidName/UpdateManualData", new { Id = 9, OrcidId = orcid })).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await http.DeleteAsync($"api/GetOrcidName/DeleteManualData?id=9&orcidId={orcid}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await http.DeleteAsync("api/GetOrcidName/DeleteManualData")).StatusCode);
         }
     }
 }

@@ -20,16 +20,6 @@ namespace Jalronor.PeerReview.Tests
         public HostsJobsTests(Api api) => this.api = api;
         public void Dispose() => smtp.Dispose();
 
-        /// <summary>
-        /// The API leaves each SmtpClient undisposed, so its connection stays open until it is
-        /// collected, and this fake server takes one connection at a time.
-        /// </summary>
-        static void CloseMailConnections()
-        {
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-        }
-
         MimeMessage MailTo(string email) => smtp.ReceivedEmail
             .Where(m => m.ToAddresses.Any(a => a.Address == email))
             .Select(m => MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(m.Data))))
@@ -39,11 +29,11 @@ namespace Jalronor.PeerReview.Tests
         public async Task RegisteringSendsTheCreatePasswordMailWithItsToken()
         {
             string one = Api.NewEmail(), two = Api.NewEmail();
-            await api.Register(one, "Ada");
+            await Task.WhenAll(Task.Run(() => api.Register(one, "Ada")), Task.Run(() => api.Register(two, "Ben")));
             var tokenOne = Api.Token(one);
-            CloseMailConnections();
-            await api.Register(two, "Ben");
 
+            foreach (var email in new[] { one, two })
+                Assert.Equal(email, await api.Http.GetStringAsync($"api/Login/GetMailIdByToken?Token={Api.Token(email)}"));
             var mail = MailTo(one);
             Assert.Equal(MailConfig.Subject, mail.Subject);
             Assert.Contains("Ada Example", mail.HtmlBody);
@@ -57,7 +47,6 @@ namespace Jalronor.PeerReview.Tests
             var email = Api.NewEmail();
             await api.Register(email, "Grace");
             var http = api.Http;
-            CloseMailConnections();
             smtp.ClearReceivedEmail();
 
             Assert.Equal("true", await (await http.GetAsync($"api/Registration/ForgotPassword?EmailId={email}")).Content.ReadAsStringAsync());

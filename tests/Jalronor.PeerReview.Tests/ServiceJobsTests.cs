@@ -39,8 +39,11 @@ namespace Jalronor.PeerReview.Tests
         public void ReviewRecordsAreInsertedReadAndDeleted()
         {
             var reviews = api.Service<IPeerReviewValidationServices>();
-            int user = Api.NewId();
+            int user = Api.NewId(), other = Api.NewId();
             string tag = Api.NewId().ToString();
+            reviews.InsertManuscriptReviewInfo(Manuscript(other, 0, "M1", "Journal " + tag));
+            reviews.InsertBookReviewInfo(new BookReview { UserId = other, BooKVolumnTitle = "Vol " + tag, ISBN = "978-3" });
+            reviews.InsertConferenceReviewInfo(new ConferenceReview { UserId = other, ConferenceTitle = "Conf " + tag, ManuscriptId = "C1" });
 
             Assert.Equal("true", reviews.InsertManuscriptReviewInfo(Manuscript(user, 0, "M1", "Journal " + tag)));
             Assert.True(reviews.InsertBookReviewInfo(new BookReview { UserId = user, BooKVolumnTitle = "Vol " + tag, ISBN = "978-1", DateReview = new DateTime(2023, 4, 5) }));
@@ -51,12 +54,13 @@ namespace Jalronor.PeerReview.Tests
             Assert.Equal(new[] { "978-1", "978-2" }, reviews.GetbookreviewInfo(user).Select(b => b.ISBN));
             Assert.Equal("C1", reviews.GetConferencereviewInfo(user).Single().ManuscriptId);
 
-            Assert.True(reviews.DeleteManulScript("Journal " + tag));
-            Assert.True(reviews.DeleteBook("Vol " + tag));
-            Assert.True(reviews.DeleteConfrence("C1", "Conf " + tag));
+            Assert.True(reviews.DeleteManulScript(user, "Journal " + tag));
+            Assert.True(reviews.DeleteBook(user, "Vol " + tag));
+            Assert.True(reviews.DeleteConfrence(user, "C1", "Conf " + tag));
             Assert.Empty(reviews.GetManuscriptreviewInfo(user));
             Assert.Equal(new[] { "978-2" }, reviews.GetbookreviewInfo(user).Select(b => b.ISBN));
             Assert.Empty(reviews.GetConferencereviewInfo(user));
+            Assert.Equal((1, 1, 1), (reviews.GetManuscriptreviewInfo(other).Count, reviews.GetbookreviewInfo(other).Count, reviews.GetConferencereviewInfo(other).Count));
         }
 
         [Fact]

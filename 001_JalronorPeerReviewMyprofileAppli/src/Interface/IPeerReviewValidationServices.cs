@@ -15,10 +15,10 @@ namespace Jalronor.PeerReview.Myprofile.Application.Interface
         public List<ManuscriptReview> GetManuscriptreviewInfo(int UserId);
         public List<ConferenceReview> GetConferencereviewInfo(int UserId);
         /// <summary>
-        /// Delete keys are text fields, not ids, so implementations match by value.
+        /// Deletes match the user's records by the text fields' values.
         /// </summary>
-        public bool DeleteManulScript(string journalname);
-        public bool DeleteConfrence(string ManuaScriptId, string Confrence);
-        public bool DeleteBook(string BooKVolumnTitle);
+        public bool DeleteManulScript(int UserId, string journalname);
+        public bool DeleteConfrence(int UserId, string ManuaScriptId, string Confrence);
+        public bool DeleteBook(int UserId, string BooKVolumnTitle);
     }
 }

@@ -34,7 +34,7 @@ namespace Jalronor.PeerReview.Myprofile.Application.Services
             return _validation.InsertConferenceReviewInfo(conferenceReview);
         }
         /// <summary>
-        /// Reads are by user id, but the deletes below take text keys instead of a user id.
+        /// Reads are by user id; the deletes below take the user id and text keys.
         /// </summary>
         public List<BookReview> GetbookreviewInfo(int UserId)
         {
@@ -49,26 +49,25 @@ namespace Jalronor.PeerReview.Myprofile.Application.Services
             return _validation.GetConferencereviewInfo(UserId);
         }
         /// <summary>
-        /// Deletes by journal name alone, so any record matching that name may be affected, whoever
-        /// owns it.
+        /// Deletes the user's records with that journal name.
         /// </summary>
-        public bool DeleteManulScript(string journalname)
+        public bool DeleteManulScript(int UserId, string journalname)
         {
-            return _validation.DeleteManulScript(journalname);
+            return _validation.DeleteManulScript(UserId, journalname);
         }
         /// <summary>
         /// Needs both the identifier and the conference name; the pair is passed on unchanged.
         /// </summary>
-        public bool DeleteConfrence(string ManuaScriptId, string Confrence)
+        public bool DeleteConfrence(int UserId, string ManuaScriptId, string Confrence)
         {
-            return _validation.DeleteConfrence(ManuaScriptId, Confrence);
+            return _validation.DeleteConfrence(UserId, ManuaScriptId, Confrence);
         }
         /// <summary>
-        /// Deletes by book or volume title alone, with no user id.
+        /// Deletes the user's records with that book or volume title.
         /// </summary>
-        public bool DeleteBook(string BooKVolumnTitle)
+        public bool DeleteBook(int UserId, string BooKVolumnTitle)
         {
-            return _validation.DeleteBook(BooKVolumnTitle);
+            return _validation.DeleteBook(UserId, BooKVolumnTitle);
         }
     }
 }

@@ -24,13 +24,17 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             }
 
             var userFolderPath = Path.Combine(MailConfig.PeerReviewLocalPath, "Profiles", profile.UserId);
+            var filePath = Path.Combine(userFolderPath, profile.UserId + ".json");
+
+            if (!IsInsideProfiles(userFolderPath, filePath))
+            {
+                return BadRequest("Invalid UserId.");
+            }
 
             if (!Directory.Exists(userFolderPath))
             {
                 Directory.CreateDirectory(userFolderPath);
             }
-
-            var filePath = Path.Combine(userFolderPath, profile.UserId + ".json");
 
             List<DtoProfile> profiles = new List<DtoProfile>();
             
@@ -73,6 +77,11 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             var userFolderPath = Path.Combine(MailConfig.PeerReviewLocalPath, "Profiles", userId);
             var filePath = Path.Combine(userFolderPath, userId + ".json");
 
+            if (!IsInsideProfiles(userFolderPath, filePath))
+            {
+                return BadRequest("Invalid UserId.");
+            }
+
             if (!System.IO.File.Exists(filePath))
             {
                 return NotFound("No profile found for this user.");
@@ -92,6 +101,9 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
 
             var folderPath = Path.Combine(MailConfig.PeerReviewLocalPath, "Profiles", userId);
             var filePath = Path.Combine(folderPath, userId + ".json");
+
+            if (!IsInsideProfiles(folderPath, filePath))
+                return BadRequest("Invalid userId.");
 
             if (!System.IO.File.Exists(filePath))
                 return NotFound("Profile file not found.");
@@ -114,6 +126,11 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
                 message = "Profile record deleted successfully.",
                 deletedProfileId = id
             });
+        }
+
+        private static bool IsInsideProfiles(string userFolderPath, string filePath)
+        {
+            return FileUpload.IsInsideFolder(Path.Combine(MailConfig.PeerReviewLocalPath, "Profiles"), userFolderPath) && FileUpload.IsInsideFolder(userFolderPath, filePath);
         }
     }
 

@@ -135,7 +135,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             return Ok(false); // File not found
         }
 
-        private static bool IsInsideFolder(string folder, string path)
+        internal static bool IsInsideFolder(string folder, string path)
         {
             string root = Path.GetFullPath(string.IsNullOrEmpty(folder) ? "." : folder);
             if (!Path.EndsInDirectorySeparator(root))
@@ -153,6 +153,12 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             if (files == null || files.Count == 0)
             {
                 return BadRequest("No files received.");
+            }
+
+            var emptyFile = files.FirstOrDefault(file => file.Length == 0);
+            if (emptyFile != null)
+            {
+                return BadRequest($"File '{emptyFile.FileName}' is empty.");
             }
 
             // Create a folder based on userId inside PathProfile

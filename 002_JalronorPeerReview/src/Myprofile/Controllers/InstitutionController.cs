@@ -30,7 +30,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             }
             catch (Exception)
             {
-                return Ok(false);
+                return StatusCode(500, false);
             }
         }
 

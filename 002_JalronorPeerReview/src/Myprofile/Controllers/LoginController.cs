@@ -79,8 +79,13 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
 
 
         [HttpPut("UpdatePassword")]
-        public IActionResult UpdatePassword(string EmailId, string password)
+        public IActionResult UpdatePassword(string EmailId, string password, string Token)
         {
+            if (string.IsNullOrWhiteSpace(Token) || !string.Equals(_serv.ValidateMailOnToken(Token), EmailId, StringComparison.OrdinalIgnoreCase))
+            {
+                return Ok(false);
+            }
+
             var data = _serv.UpdatePassword(EmailId, password);
             if (data)
             {

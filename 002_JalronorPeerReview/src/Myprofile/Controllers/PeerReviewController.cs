@@ -74,8 +74,11 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
                     return BadRequest("DOI is required.");
                 }
 
+                var invalidChars = Path.GetInvalidFileNameChars();
+                string safeDoi = new string(doi.Select(c => invalidChars.Contains(c) ? '_' : c).ToArray());
+
                 string folderPath = MailConfig.PeerReviewLocalPath;
-                string filePath = Path.Combine(folderPath, $"{doi}_doi.json");
+                string filePath = Path.Combine(folderPath, $"{safeDoi}_doi.json");
 
                 if (!IsWithinFolder(folderPath, filePath))
                 {

@@ -1,6 +1,7 @@
 using Jalronor.PeerReview.Myprofile.Application.Interface;
 using Jalronor.PeerReview.Myprofile.Domain.Model.DtoRegistration;
 using Microsoft.AspNetCore.Mvc;
+using System.Security.Cryptography;
 
 namespace Jalronor.Peerreview.Myprofile.Controllers
 {
@@ -29,9 +30,9 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
 
                 if (responseMessage == "sucess")
                 {
-                    var currentdatetime = DateTime.Now.ToString("ddmmyyyyhhss");
-                    _reji.InsertTokenForCreatePass(user.Email, currentdatetime);
-                    _reji.SendEmail(user.Email, user.FirstName, user.LastName, currentdatetime);
+                    var token = RandomNumberGenerator.GetHexString(32);
+                    _reji.InsertTokenForCreatePass(user.Email, token);
+                    _reji.SendEmail(user.Email, user.FirstName, user.LastName, token);
 
                     return Ok("true");
                 }
@@ -141,15 +142,15 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             if(checkclient)
             {
                 var Username=_reji.GetUserNameForgotPass(EmailId);
-                var currentdatetime = DateTime.Now.ToString("ddmmyyyyhhss");
+                var token = RandomNumberGenerator.GetHexString(32);
 
                 if (EmailId == null)
                 {
                     return BadRequest("Please enter valid email ID");
 
                 }
-                _reji.InsertTokenForCreatePass(EmailId, currentdatetime);
-                _reji.ForgotSendEmail(EmailId,currentdatetime, Username);
+                _reji.InsertTokenForCreatePass(EmailId, token);
+                _reji.ForgotSendEmail(EmailId,token, Username);
 
                 return Ok(true);
             }

@@ -1,3 +1,4 @@
+using Jalronor.Peerreview.Myprofile.Controllers;
 using Jalronor.PeerReview.Myprofile.Infrastructurres.DataBase;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
@@ -60,6 +61,12 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
                     correlationId, responseBody.Length);
 
                 var directoryPath = Path.Combine(MailConfig.OrcidLocalPath, orcidId);
+                var filePath = Path.Combine(directoryPath, $"{orcidId}.json");
+
+                if (!FileUpload.IsInsideFolder(MailConfig.OrcidLocalPath, directoryPath) || !FileUpload.IsInsideFolder(directoryPath, filePath))
+                {
+                    throw new ArgumentException("Invalid ORCID ID");
+                }
 
                 if (!Directory.Exists(directoryPath))
                 {
@@ -69,7 +76,6 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
                         correlationId, directoryPath);
                 }
 
-                var filePath = Path.Combine(directoryPath, $"{orcidId}.json");
                 await System.IO.File.WriteAllTextAsync(filePath, responseBody);
 
                 stopwatch.Stop();
@@ -118,6 +124,11 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
 
                 var directoryPath = Path.Combine(MailConfig.OrcidLocalPath, orcidId);
                 var filePath = Path.Combine(directoryPath, $"{orcidId}.json");
+
+                if (!FileUpload.IsInsideFolder(MailConfig.OrcidLocalPath, directoryPath) || !FileUpload.IsInsideFolder(directoryPath, filePath))
+                {
+                    return BadRequest("Invalid ORCID ID.");
+                }
 
                 _logger.LogInformation(
                     "[{CorrelationId}] Checking if file exists at path: {FilePath}",
@@ -169,6 +180,9 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
                 DateTime.UtcNow, data.OrcidId);
 
             string filePath = Path.Combine(MailConfig.OrcidLocalPath, data.OrcidId, "ManualData.json");
+
+            if (!FileUpload.IsInsideFolder(MailConfig.OrcidLocalPath, filePath))
+                return BadRequest(new { message = "Invalid OrcidId." });
 
             try
             {
@@ -226,6 +240,9 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
 
             string filePath = Path.Combine(MailConfig.OrcidLocalPath,orcidId, $"ManualData.json");
 
+            if (!FileUpload.IsInsideFolder(MailConfig.OrcidLocalPath, filePath))
+                return BadRequest(new { message = "Invalid OrcidId." });
+
             try
             {
 
@@ -270,6 +287,9 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
             _logger.LogInformation("UpdateManualData called at {TimeUtc} for Id: {Id}", DateTime.UtcNow, updatedData.Id);
 
             string filePath = Path.Combine(MailConfig.OrcidLocalPath, updatedData.OrcidId ,$"ManualData.json");
+
+            if (!FileUpload.IsInsideFolder(MailConfig.OrcidLocalPath, filePath))
+                return BadRequest(new { message = "Invalid OrcidId." });
 
 
             try
@@ -327,9 +347,16 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
             _logger.LogInformation("DeleteManualData called at {TimeUtc} with Id: {Id}, OrcidId: {OrcidId}",
                 DateTime.UtcNow, id, orcidId);
 
-            string filePath = Path.Combine(MailConfig.OrcidLocalPath,orcidId,"ManualData.json");
+            if (id == null && string.IsNullOrWhiteSpace(orcidId))
+            {
+                _logger.LogWarning("DeleteManualData request missing both Id and OrcidId.");
+                return BadRequest(new { message = "Please provide either Id or OrcidId to delete." });
+            }
 
-                
+            string filePath = Path.Combine(MailConfig.OrcidLocalPath,orcidId ?? string.Empty,"ManualData.json");
+
+            if (!FileUpload.IsInsideFolder(MailConfig.OrcidLocalPath, filePath))
+                return BadRequest(new { message = "Invalid OrcidId." });
 
             try
             {
@@ -341,12 +368,6 @@ namespace Jalronor.PeerReview.ORCIDname.Controllers
 
                 var jsonContent = System.IO.File.ReadAllText(filePath);
                 var dataList = JsonSerializer.Deserialize<List<ManualDataDto>>(jsonContent) ?? new List<ManualDataDto>();
-
-                if (id == null && string.IsNullOrWhiteSpace(orcidId))
-                {
-                    _logger.LogWarning("DeleteManualData request missing both Id and OrcidId.");
-                    return BadRequest(new { message = "Please provide either Id or OrcidId to delete." });
-                }
 
                 int originalCount = dataList.Count;
 

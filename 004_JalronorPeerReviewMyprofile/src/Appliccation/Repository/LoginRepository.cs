@@ -44,8 +44,8 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
                     SqlCmd.Parameters.AddWithValue("@UserId", users.UserInfoId);
                     SqlCmd.Parameters.AddWithValue("@Password", users.Password);
 
-                    // The reader is not disposed here; it closes only when the connection's using
-                    // block ends.
+                    // The reader is closed below when no row comes back, else with the connection's
+                    // using block.
                     SqlDataReader dr = SqlCmd.ExecuteReader();
 
                     while (dr.Read())
@@ -63,12 +63,11 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
                         }
 
                     }
-                    // Runs only when the procedure returned no rows. The open reader is still
-                    // attached to the connection, so this second call normally throws and the
-                    // method returns false.
+                    // Runs only when the procedure returned no rows. Closing the reader finishes the
+                    // call, and an error the procedure raised after it makes the method return false.
                     try
                     {
-                        SqlCmd.ExecuteNonQuery();
+                        dr.Close();
                         return true;
                     }
                     catch (Exception)
@@ -209,9 +208,8 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
         }
 
         /// <summary>
-        /// Any failure, from connecting or from reading rows, is written to the console and
-        /// swallowed. The caller then gets the rows read so far, which may be an empty list, and
-        /// cannot tell an error from an empty table.
+        /// Any failure, from connecting or from reading rows, is written to the console and thrown
+        /// on to the caller, so an error is not taken for an empty table.
         /// </summary>
         public List<lookupdata> LookupData(string TableName)
         {
@@ -249,6 +247,7 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
             catch (Exception ex)
             {
                 Console.WriteLine("Error: " + ex.Message);
+                throw;
             }
 
             return lookupList;
@@ -351,6 +350,9 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
         /// </summary>
         public string GetLookupJson(string zipFilePath)
        {
+            // A new GUID-named folder per call keeps concurrent extractions from overwriting
+            // each other.
+            string tempFolder = Path.Combine(Path.GetTempPath(), "JsonExtract_" + Guid.NewGuid());
             try
             {
                 if (string.IsNullOrEmpty(zipFilePath) || !File.Exists(zipFilePath))
@@ -358,9 +360,6 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
                     throw new FileNotFoundException("ZIP file not found.", zipFilePath);
                 }
 
-                // A new GUID-named folder per call keeps concurrent extractions from overwriting
-                // each other.
-                string tempFolder = Path.Combine(Path.GetTempPath(), "JsonExtract_" + Guid.NewGuid());
                 Directory.CreateDirectory(tempFolder);
 
                 // The overwrite flag set to true lets extraction replace duplicate entry names
@@ -387,9 +386,8 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
                     PropertyNameCaseInsensitive = true
                 });
 
-                // The folder is deleted only on this success path. When the JSON is missing or
-                // invalid, the exception skips this line and the extracted files are left in the
-                // temp folder.
+                // On this success path the folder is deleted here; when the JSON is missing or
+                // invalid, the catch below deletes it.
                 Directory.Delete(tempFolder, true);
 
                 string finalOutput = JsonSerializer.Serialize(parsed, new JsonSerializerOptions
@@ -401,6 +399,8 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
             }
             catch (Exception ex)
             {
+                if (Directory.Exists(tempFolder))
+                    Directory.Delete(tempFolder, true);
                 return "Error processing ZIP: " + ex.Message;
             }
         }

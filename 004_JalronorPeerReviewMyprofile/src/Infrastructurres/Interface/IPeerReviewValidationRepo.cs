@@ -23,14 +23,14 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Interface
         List<ManuscriptReview> GetManuscriptreviewInfo(int UserId);
         List<ConferenceReview> GetConferencereviewInfo(int UserId);
         /// <summary>
-        /// Deletes are keyed by names or titles, not by user id.
+        /// Deletes are keyed by the user id and names or titles.
         /// </summary>
-        bool DeleteManulScript(string journalname);
+        bool DeleteManulScript(int UserId, string journalname);
 
-        bool DeleteConfrence(string ManuaScriptId, string Confrence);
+        bool DeleteConfrence(int UserId, string ManuaScriptId, string Confrence);
 
 
-        bool DeleteBook(string BooKVolumnTitle);
+        bool DeleteBook(int UserId, string BooKVolumnTitle);
 
 
 

@@ -288,11 +288,10 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
         }
 
         /// <summary>
-        /// Deletes by journal name alone, so every manuscript review whose name the procedure
-        /// matches goes, whichever user it belongs to. Errors are written to the console and
-        /// reported as false.
+        /// Deletes the user's manuscript reviews with that journal name. Errors are written to the
+        /// console and reported as false.
         /// </summary>
-        public bool DeleteManulScript(string journalname)
+        public bool DeleteManulScript(int UserId, string journalname)
         {
             using (SqlConnection con = new SqlConnection(_connectionString))
             {
@@ -300,6 +299,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                 using (SqlCommand Cmd = new SqlCommand("spDeleteManualScriptReview", con))
                 {
                     Cmd.CommandType = CommandType.StoredProcedure;
+                    Cmd.Parameters.AddWithValue("@UserId", UserId);
                     Cmd.Parameters.AddWithValue("@JournalName", journalname);
                     try
                     {
@@ -314,7 +314,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
             }
         }
 
-        public bool DeleteConfrence(string ManuaScriptId, string Confrence)
+        public bool DeleteConfrence(int UserId, string ManuaScriptId, string Confrence)
         {
             using(SqlConnection sql = new SqlConnection(_connectionString))
             {
@@ -322,6 +322,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                 using(SqlCommand Cmd = new SqlCommand("spDeleteConfrence",sql))
                 {
                     Cmd.CommandType = CommandType.StoredProcedure;
+                    Cmd.Parameters.AddWithValue("@UserId", UserId);
                     Cmd.Parameters.AddWithValue("@ManualScriptId", ManuaScriptId);
                     Cmd.Parameters.AddWithValue("@ConferenceTitle", Confrence);
 
@@ -339,9 +340,9 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
         }
 
         /// <summary>
-        /// Deletes by book or volume title only, with no user id passed to the procedure.
+        /// Deletes the user's book reviews with that book or volume title.
         /// </summary>
-        public bool DeleteBook(string BooKVolumnTitle)
+        public bool DeleteBook(int UserId, string BooKVolumnTitle)
         {
             using(SqlConnection sql = new SqlConnection(_connectionString))
             {
@@ -349,6 +350,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                 using(SqlCommand Cmd = new SqlCommand("spDeleteBookReview",sql))
                 {
                     Cmd.CommandType = CommandType.StoredProcedure;
+                    Cmd.Parameters.AddWithValue("@UserId", UserId);
                     Cmd.Parameters.AddWithValue("@BooKVolumnTitle", BooKVolumnTitle);
 
                     try

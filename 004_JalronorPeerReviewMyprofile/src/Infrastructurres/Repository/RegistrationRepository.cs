@@ -232,7 +232,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
             {
                 // A missing or unreadable template stops the method before anything is sent.
                 htmlBody = File.ReadAllText(body);
-                htmlBody = htmlBody.Replace("{{UserName}}", firstName + " " + lastname);
+                htmlBody = htmlBody.Replace("{{UserName}}", WebUtility.HtmlEncode(firstName + " " + lastname));
                 htmlBody = htmlBody.Replace("{{Link}}", link);
                 // The cid: values must match the ContentId of the linked resources below, or the
                 // images will not show in the message.
@@ -245,13 +245,13 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                 return;
             }
 
-            SmtpClient smtp = new SmtpClient
+            using SmtpClient smtp = new SmtpClient
             {
                 Host = MailConfig.SmtpHost,
                 Port = MailConfig.SmtpPort,
                 EnableSsl = MailConfig.EnableSsl,
                 UseDefaultCredentials = false,
-                Credentials = new NetworkCredential(MailConfig.FromMail, MailConfig.Password, MailConfig.display)
+                Credentials = new NetworkCredential(MailConfig.FromMail, MailConfig.Password)
             };
 
             // The body is attached as an HTML alternate view so the linked images travel inside
@@ -324,7 +324,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
             try
             {
                 htmlBody = File.ReadAllText(body);
-                htmlBody = htmlBody.Replace("{{UserName}}", firstName);
+                htmlBody = htmlBody.Replace("{{UserName}}", WebUtility.HtmlEncode(firstName));
                 htmlBody = htmlBody.Replace("{{Link}}", link);
                 htmlBody = htmlBody.Replace("{{LogoImage}}", "cid:logoImage");
                 // The placeholder names and content IDs are the same as in the create-password
@@ -337,13 +337,13 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                 return;
             }
 
-            SmtpClient smtp = new SmtpClient
+            using SmtpClient smtp = new SmtpClient
             {
                 Host = MailConfig.SmtpHost,
                 Port = MailConfig.SmtpPort,
                 EnableSsl = MailConfig.EnableSsl,
                 UseDefaultCredentials = false,
-                Credentials = new NetworkCredential(MailConfig.FromMail, MailConfig.Password, MailConfig.display)
+                Credentials = new NetworkCredential(MailConfig.FromMail, MailConfig.Password)
             };
 
             AlternateView htmlView = AlternateView.CreateAlternateViewFromString(htmlBody, null, "text/html");
@@ -563,9 +563,8 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                     var reader = cmd.ExecuteReader();
                     while (reader.Read())
                     {
-                        // A null ID is turned into an empty string, which Convert.ToInt32 cannot
-                        // parse and so throws a FormatException rather than returning false.
-                        id = Convert.ToInt32(reader["ID"] == System.DBNull.Value ? string.Empty : reader["ID"]);
+                        // A null ID counts as 0, so the method returns false.
+                        id = Convert.ToInt32(reader["ID"] == System.DBNull.Value ? 0 : reader["ID"]);
                     }
                 }
 
