@@ -176,11 +176,6 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
 
             foreach (var file in files)
             {
-                if (file.Length == 0)
-                {
-                    return BadRequest($"File '{file.FileName}' is empty.");
-                }
-
                 if (file.Length > 2147483648) // 2GB limit
                 {
                     return BadRequest($"File '{file.FileName}' exceeds the 2 GB limit.");

@@ -41,8 +41,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
                     Directory.CreateDirectory(folderPath);
                 }
 
-                var invalidChars = Path.GetInvalidFileNameChars();
-                string safeDoi = new string(DOI.Select(c => invalidChars.Contains(c) ? '_' : c).ToArray());
+                string safeDoi = SafeDoi(DOI);
 
                 string filePath = Path.Combine(folderPath, $"{safeDoi}_doi.json");
 
@@ -74,11 +73,8 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
                     return BadRequest("DOI is required.");
                 }
 
-                var invalidChars = Path.GetInvalidFileNameChars();
-                string safeDoi = new string(doi.Select(c => invalidChars.Contains(c) ? '_' : c).ToArray());
-
                 string folderPath = MailConfig.PeerReviewLocalPath;
-                string filePath = Path.Combine(folderPath, $"{safeDoi}_doi.json");
+                string filePath = Path.Combine(folderPath, $"{SafeDoi(doi)}_doi.json");
 
                 if (!IsWithinFolder(folderPath, filePath))
                 {
@@ -611,6 +607,12 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             string contentType = "application/octet-stream";
 
             return File(bytes, contentType, fileName);
+        }
+
+        private static string SafeDoi(string doi)
+        {
+            var invalidChars = Path.GetInvalidFileNameChars();
+            return new string(doi.Select(c => invalidChars.Contains(c) ? '_' : c).ToArray());
         }
 
         private static bool IsWithinFolder(string baseFolder, string path)
