@@ -53,6 +53,10 @@ namespace Jalronor.PeerReview.Tests
             return (await http.GetFromJsonAsync<JsonElement>($"api/Registration/Get?EmailId={email}")).GetProperty("id").GetInt32();
         }
 
+        /// <summary>A form body of names and values, as the login and password endpoints take them.</summary>
+        public static FormUrlEncodedContent Form(params string[] namesAndValues) =>
+            new(namesAndValues.Chunk(2).Select(pair => KeyValuePair.Create(pair[0], pair[1])));
+
         public static async Task<JsonElement> Json(HttpResponseMessage answer) =>
             JsonDocument.Parse(await answer.Content.ReadAsStringAsync()).RootElement;
     }

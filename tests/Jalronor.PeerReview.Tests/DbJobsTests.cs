@@ -14,7 +14,7 @@ namespace Jalronor.PeerReview.Tests
         public DbJobsTests(Api api) => this.api = api;
 
         static async Task<JsonElement> Login(HttpClient http, string email, string password) =>
-            await http.GetFromJsonAsync<JsonElement>($"api/Login/ValidateLogin?Username={email}&Password={password}");
+            await Api.Json(await http.PostAsync("api/Login/ValidateLogin", Api.Form("Username", email, "Password", password)));
 
         [Fact]
         public async Task AddLoginSetsThePasswordOfARegisteredUserOnly()
@@ -49,6 +49,7 @@ namespace Jalronor.PeerReview.Tests
             Assert.Equal(("Success", id, "Grace", "0"), (ok.GetProperty("status").GetString(), ok.GetProperty("userId").GetInt32(), ok.GetProperty("firstName").GetString(), ok.GetProperty("percentage").GetString()));
             Assert.NotEqual("Success", wrong.GetProperty("status").GetString());
             Assert.Equal(0, wrong.GetProperty("userId").GetInt32());
+            Assert.Equal(HttpStatusCode.MethodNotAllowed, (await http.GetAsync($"api/Login/ValidateLogin?Username={email}&Password=secret")).StatusCode);
         }
 
         [Fact]
@@ -59,9 +60,9 @@ namespace Jalronor.PeerReview.Tests
             var http = api.Http;
             await http.PostAsJsonAsync("api/Login/Add", new { EmailId = email, Password = "pw" });
 
-            Assert.Equal("true", await (await http.PostAsync($"api/Login/ValidateData?EmailId={email}&Password=pw", null)).Content.ReadAsStringAsync());
-            Assert.Equal("false", await (await http.PostAsync($"api/Login/ValidateData?EmailId={Api.NewEmail()}&Password=pw", null)).Content.ReadAsStringAsync());
-            var data = await Api.Json(await http.PostAsync($"api/Login/ValidateData?EmailId={email}&Password=other", null));
+            Assert.Equal("true", await (await http.PostAsync("api/Login/ValidateData", Api.Form("EmailId", email, "Password", "pw"))).Content.ReadAsStringAsync());
+            Assert.Equal("false", await (await http.PostAsync("api/Login/ValidateData", Api.Form("EmailId", Api.NewEmail(), "Password", "pw"))).Content.ReadAsStringAsync());
+            var data = await Api.Json(await http.PostAsync("api/Login/ValidateData", Api.Form("EmailId", email, "Password", "other")));
             Assert.Equal(("Rosalind", email), (data.GetProperty("firstName").GetString(), data.GetProperty("email").GetString()));
         }
 
@@ -86,8 +87,9 @@ namespace Jalronor.PeerReview.Tests
             var http = api.Http;
             await http.PostAsJsonAsync("api/Login/Add", new { EmailId = email, Password = "old" });
 
-            Assert.False(await (await http.PutAsync($"api/Login/UpdatePassword?EmailId={email}&password=other&Token=no-such-token", null)).Content.ReadFromJsonAsync<bool>());
-            Assert.True(await (await http.PutAsync($"api/Login/UpdatePassword?EmailId={email}&password=new&Token={Api.Token(email)}", null)).Content.ReadFromJsonAsync<bool>());
+            Assert.False(await (await http.PutAsync("api/Login/UpdatePassword", Api.Form("EmailId", email, "password", "other", "Token", "no-such-token"))).Content.ReadFromJsonAsync<bool>());
+            Assert.False(await (await http.PutAsync($"api/Login/UpdatePassword?EmailId={email}&password=other&Token={Api.Token(email)}", null)).Content.ReadFromJsonAsync<bool>());
+            Assert.True(await (await http.PutAsync("api/Login/UpdatePassword", Api.Form("EmailId", email, "password", "new", "Token", Api.Token(email)))).Content.ReadFromJsonAsync<bool>());
 
             Assert.Equal("Success", (await Login(http, email, "new")).GetProperty("status").GetString());
             Assert.NotEqual("Success", (await Login(http, email, "old")).GetProperty("status").GetString());
@@ -112,8 +114,9 @@ namespace Jalronor.PeerReview.Tests
             var http = api.Http;
             await http.PostAsJsonAsync("api/Login/Add", new { EmailId = email, Password = "first" });
 
-            Assert.Equal("Success", await (await http.GetAsync($"api/Login/ChangeOldPassword?UserId={id}&Email={email}&OldPassword=first&NewPassword=second")).Content.ReadAsStringAsync());
-            Assert.NotEqual("Success", await (await http.GetAsync($"api/Login/ChangeOldPassword?UserId={id}&Email={email}&OldPassword=first&NewPassword=third")).Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.MethodNotAllowed, (await http.GetAsync($"api/Login/ChangeOldPassword?UserId={id}&Email={email}&OldPassword=first&NewPassword=second")).StatusCode);
+            Assert.Equal("Success", await (await http.PutAsync("api/Login/ChangeOldPassword", Api.Form("UserId", $"{id}", "Email", email, "OldPassword", "first", "NewPassword", "second"))).Content.ReadAsStringAsync());
+            Assert.NotEqual("Success", await (await http.PutAsync("api/Login/ChangeOldPassword", Api.Form("UserId", $"{id}", "Email", email, "OldPassword", "first", "NewPassword", "third"))).Content.ReadAsStringAsync());
             Assert.Equal("Success", (await Login(http, email, "second")).GetProperty("status").GetString());
         }
 
@@ -229,8 +232,8 @@ namespace Jalronor.PeerReview.Tests
             var http = api.Http;
             await http.PostAsJsonAsync("api/Registration/insertGsignOn", new { UserName = "Other", EmailId = other });
 
-            Assert.False(await (await http.PutAsync($"api/Registration/ForgotPassword?EmailId={other}&Password=stolen&Token={Api.Token(email)}", null)).Content.ReadFromJsonAsync<bool>());
-            Assert.True(await (await http.PutAsync($"api/Registration/ForgotPassword?EmailId={email}&Password=reset&Token={Api.Token(email)}", null)).Content.ReadFromJsonAsync<bool>());
+            Assert.False(await (await http.PutAsync("api/Registration/ForgotPassword", Api.Form("EmailId", other, "Password", "stolen", "Token", Api.Token(email)))).Content.ReadFromJsonAsync<bool>());
+            Assert.True(await (await http.PutAsync("api/Registration/ForgotPassword", Api.Form("EmailId", email, "Password", "reset", "Token", Api.Token(email)))).Content.ReadFromJsonAsync<bool>());
 
             Assert.Equal("Success", (await Login(http, email, "reset")).GetProperty("status").GetString());
             Assert.NotEqual("Success", (await Login(http, other, "stolen")).GetProperty("status").GetString());

@@ -39,8 +39,8 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         /// <summary>
         /// This controller is to validate the login.
         /// </summary>
-        [HttpGet("ValidateLogin")]
-        public IActionResult ValidateLogin(string Username, string Password)
+        [HttpPost("ValidateLogin")]
+        public IActionResult ValidateLogin([FromForm] string Username, [FromForm] string Password)
         {
             var data = _serv.ValidateUserLogin(Username, Password);
             if (data.status == "Success")
@@ -54,7 +54,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         }
 
         [HttpPost("ValidateData")]
-        public IActionResult ValidateData(string EmailId, string Password)
+        public IActionResult ValidateData([FromForm] string EmailId, [FromForm] string Password)
         {
             var data = new object();
             data = _serv.ValidateData(EmailId, Password);
@@ -79,7 +79,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
 
 
         [HttpPut("UpdatePassword")]
-        public IActionResult UpdatePassword(string EmailId, string password, string Token)
+        public IActionResult UpdatePassword([FromForm] string EmailId, [FromForm] string password, [FromForm] string Token)
         {
             if (string.IsNullOrWhiteSpace(Token) || !string.Equals(_serv.ValidateMailOnToken(Token), EmailId, StringComparison.OrdinalIgnoreCase))
             {
@@ -104,7 +104,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         }
 
 
-        [HttpGet("ChangeOldPassword")]public IActionResult ChangeOldPassword(int UserId, string Email, string OldPassword, string NewPassword)
+        [HttpPut("ChangeOldPassword")]public IActionResult ChangeOldPassword([FromForm] int UserId, [FromForm] string Email, [FromForm] string OldPassword, [FromForm] string NewPassword)
         {
             var data = _serv.ValidateUserOldPassword(UserId, Email, OldPassword, NewPassword);
             return Ok(data);

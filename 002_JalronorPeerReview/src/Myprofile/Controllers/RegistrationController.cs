@@ -170,7 +170,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
 
         //Forgot Password Complete
         [HttpPut("ForgotPassword")]
-        public IActionResult ForgorPassword(string EmailId, string Password, string Token)
+        public IActionResult ForgorPassword([FromForm] string EmailId, [FromForm] string Password, [FromForm] string Token)
         {
             if (string.IsNullOrWhiteSpace(EmailId) || string.IsNullOrWhiteSpace(Token))
             {
