@@ -73,7 +73,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.DataBase
             }
            
         }
-        public static string path
+        public static string TemplatePath
         {
             get
             {
@@ -131,18 +131,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.DataBase
             }
           
         }
-        /// <summary>
-        /// Reads the same key as ImagePath, so both always return the same value.
-        /// </summary>
-        public static string ImagePath1
-        {
-            get
-            {
-                return config["EmailSettings:ImagePath"];
-            }
-          
-        }
-        public static string ImagePathbtn2
+        public static string ImageReset
         {
             get
             {

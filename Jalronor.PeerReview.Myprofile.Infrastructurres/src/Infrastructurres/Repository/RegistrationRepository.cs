@@ -224,14 +224,14 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
             MailAddress to = new MailAddress(emailId);
 
             string subject = MailConfig.Subject;
-            string body = MailConfig.path;
+            string templatePath = MailConfig.TemplatePath;
             string path = MailConfig.ImagePath;
             string pathbtn = MailConfig.ImagePathbtn;
             string htmlBody;
             try
             {
                 // A missing or unreadable template stops the method before anything is sent.
-                htmlBody = File.ReadAllText(body);
+                htmlBody = File.ReadAllText(templatePath);
                 htmlBody = htmlBody.Replace("{{UserName}}", WebUtility.HtmlEncode(firstName + " " + lastname));
                 htmlBody = htmlBody.Replace("{{Link}}", link);
                 // The cid: values must match the ContentId of the linked resources below, or the
@@ -317,13 +317,13 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
 
             var password = MailConfig.Password;
             string subject = MailConfig.Subjects;
-            string body = MailConfig.forgotPath;
-            string path = MailConfig.ImagePath1;
-            string pathbtn = MailConfig.ImagePathbtn2;
+            string templatePath = MailConfig.forgotPath;
+            string path = MailConfig.ImagePath;
+            string pathbtn = MailConfig.ImageReset;
             string htmlBody;
             try
             {
-                htmlBody = File.ReadAllText(body);
+                htmlBody = File.ReadAllText(templatePath);
                 htmlBody = htmlBody.Replace("{{UserName}}", WebUtility.HtmlEncode(firstName));
                 htmlBody = htmlBody.Replace("{{Link}}", link);
                 htmlBody = htmlBody.Replace("{{LogoImage}}", "cid:logoImage");
