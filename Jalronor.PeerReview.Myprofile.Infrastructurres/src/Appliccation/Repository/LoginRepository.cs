@@ -123,7 +123,6 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
         /// </summary>
         public object ValidateData(string EmailId, string Password)
         {
-            DtoLogin user = new DtoLogin();
             DataValidation dataValidation = new DataValidation();
             // Keeps the value 3 only when no row is returned; in that case an empty DataValidation
             // is returned.
@@ -176,7 +175,6 @@ namespace jalroNor.PeerReview.Myprofile.Appliccation.Repository
 
         public bool InsertLoginEntry(string Username, string Password)
         {
-            string RetVal = string.Empty;
             using (SqlConnection SqlConn = new SqlConnection(_connectionString))
             {
                 SqlConn.Open();

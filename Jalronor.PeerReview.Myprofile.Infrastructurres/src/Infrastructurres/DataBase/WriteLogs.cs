@@ -21,9 +21,8 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.DataBase
 			}
 
 
-			string filesLogPath = LogPath;
 			// DateTime.Now uses local time and the current culture's format.
-			File.AppendAllText(filesLogPath, $"At {DateTime.Now.ToString()} : {Logs} {Environment.NewLine}");
+			File.AppendAllText(LogPath, $"At {DateTime.Now} : {Logs} {Environment.NewLine}");
 
 		}
 	}

@@ -51,14 +51,14 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                             // IndexOutOfRangeException.
                             autoList.Add(new DtoAutoAutoManualScript
                             {
-                                Title = Convert.ToString(dr["Title"] == DBNull.Value ? null : dr["Title"].ToString()),
-                                Contributors = Convert.ToString(dr["Contributors"] == DBNull.Value ? null : dr["Contributors"].ToString()),
-                                Sources = Convert.ToString(dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString()),
-                                LastModified = Convert.ToString(dr["LastModified"] == DBNull.Value ? null : dr["LastModified"].ToString()),
-                                AddedDatge = Convert.ToString(dr["AddedDatge"] == DBNull.Value ? null : dr["AddedDatge"].ToString()),
-                                DOI = Convert.ToString(dr["DOI"] == DBNull.Value ? null : dr["DOI"].ToString()),
-                                Types = Convert.ToString(dr["Typess"] == DBNull.Value ? null : dr["Typess"].ToString()),
-                                Years = Convert.ToString(dr["Years"] == DBNull.Value ? null : dr["Years"].ToString())
+                                Title = dr["Title"] == DBNull.Value ? null : dr["Title"].ToString(),
+                                Contributors = dr["Contributors"] == DBNull.Value ? null : dr["Contributors"].ToString(),
+                                Sources = dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString(),
+                                LastModified = dr["LastModified"] == DBNull.Value ? null : dr["LastModified"].ToString(),
+                                AddedDatge = dr["AddedDatge"] == DBNull.Value ? null : dr["AddedDatge"].ToString(),
+                                DOI = dr["DOI"] == DBNull.Value ? null : dr["DOI"].ToString(),
+                                Types = dr["Typess"] == DBNull.Value ? null : dr["Typess"].ToString(),
+                                Years = dr["Years"] == DBNull.Value ? null : dr["Years"].ToString()
                             });
                         }
                     }
@@ -89,11 +89,11 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                         {
                             autoReviewList.Add(new AutoPeerReview
                             {
-                                ReviewType = Convert.ToString(dr["ReviewType"] == DBNull.Value ? null : dr["ReviewType"].ToString()),
-                                Sources = Convert.ToString(dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString()),
-                                Org = Convert.ToString(dr["Org"] == DBNull.Value ? null : dr["Org"].ToString()),
-                                ReviewId = Convert.ToString(dr["ReviewId"] == DBNull.Value ? null : dr["ReviewId"].ToString()),
-                                CompletionDate = Convert.ToString(dr["CompletionDate"] == DBNull.Value ? null : dr["CompletionDate"].ToString()),
+                                ReviewType = dr["ReviewType"] == DBNull.Value ? null : dr["ReviewType"].ToString(),
+                                Sources = dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString(),
+                                Org = dr["Org"] == DBNull.Value ? null : dr["Org"].ToString(),
+                                ReviewId = dr["ReviewId"] == DBNull.Value ? null : dr["ReviewId"].ToString(),
+                                CompletionDate = dr["CompletionDate"] == DBNull.Value ? null : dr["CompletionDate"].ToString(),
                             });
                         }
                     }
@@ -124,14 +124,14 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                         {
                             autoBookList.Add(new DtoAutoAutoManualScript
                             {
-                                Title = Convert.ToString(dr["Title"] == DBNull.Value ? null : dr["Title"].ToString()),
-                                Contributors = Convert.ToString(dr["Contributors"] == DBNull.Value ? null : dr["Contributors"].ToString()),
-                                Sources = Convert.ToString(dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString()),
-                                LastModified = Convert.ToString(dr["LastModified"] == DBNull.Value ? null : dr["LastModified"].ToString()),
-                                AddedDatge = Convert.ToString(dr["AddedDatge"] == DBNull.Value ? null : dr["AddedDatge"].ToString()),
-                                DOI = Convert.ToString(dr["DOI"] == DBNull.Value ? null : dr["DOI"].ToString()),
-                                Types = Convert.ToString(dr["Typess"] == DBNull.Value ? null : dr["Typess"].ToString()),
-                                Years = Convert.ToString(dr["Years"] == DBNull.Value ? null : dr["Years"].ToString())
+                                Title = dr["Title"] == DBNull.Value ? null : dr["Title"].ToString(),
+                                Contributors = dr["Contributors"] == DBNull.Value ? null : dr["Contributors"].ToString(),
+                                Sources = dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString(),
+                                LastModified = dr["LastModified"] == DBNull.Value ? null : dr["LastModified"].ToString(),
+                                AddedDatge = dr["AddedDatge"] == DBNull.Value ? null : dr["AddedDatge"].ToString(),
+                                DOI = dr["DOI"] == DBNull.Value ? null : dr["DOI"].ToString(),
+                                Types = dr["Typess"] == DBNull.Value ? null : dr["Typess"].ToString(),
+                                Years = dr["Years"] == DBNull.Value ? null : dr["Years"].ToString()
                             });
                         }
                     }
@@ -163,14 +163,14 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                         {
                             autoConfList.Add(new DtoAutoAutoManualScript
                             {
-                                Title = Convert.ToString(dr["Title"] == DBNull.Value ? null : dr["Title"].ToString()),
-                                Contributors = Convert.ToString(dr["Contributors"] == DBNull.Value ? null : dr["Contributors"].ToString()),
-                                Sources = Convert.ToString(dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString()),
-                                LastModified = Convert.ToString(dr["LastModified"] == DBNull.Value ? null : dr["LastModified"].ToString()),
-                                AddedDatge = Convert.ToString(dr["AddedDatge"] == DBNull.Value ? null : dr["AddedDatge"].ToString()),
-                                DOI = Convert.ToString(dr["DOI"] == DBNull.Value ? null : dr["DOI"].ToString()),
-                                Types = Convert.ToString(dr["Typess"] == DBNull.Value ? null : dr["Typess"].ToString()),
-                                Years = Convert.ToString(dr["Years"] == DBNull.Value ? null : dr["Years"].ToString())
+                                Title = dr["Title"] == DBNull.Value ? null : dr["Title"].ToString(),
+                                Contributors = dr["Contributors"] == DBNull.Value ? null : dr["Contributors"].ToString(),
+                                Sources = dr["Sources"] == DBNull.Value ? null : dr["Sources"].ToString(),
+                                LastModified = dr["LastModified"] == DBNull.Value ? null : dr["LastModified"].ToString(),
+                                AddedDatge = dr["AddedDatge"] == DBNull.Value ? null : dr["AddedDatge"].ToString(),
+                                DOI = dr["DOI"] == DBNull.Value ? null : dr["DOI"].ToString(),
+                                Types = dr["Typess"] == DBNull.Value ? null : dr["Typess"].ToString(),
+                                Years = dr["Years"] == DBNull.Value ? null : dr["Years"].ToString()
                             });
                         }
                     }

@@ -80,18 +80,17 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                             // told apart.
                             model.UseInfoId = oReader["UserInfoId"] != DBNull.Value ? Convert.ToInt32(oReader["UserInfoId"]) : 0;
                             model.Id = oReader["Id"] != DBNull.Value ? Convert.ToInt32(oReader["Id"]) : 0;
-                            // NULL text columns stay null, because Convert.ToString of a null
-                            // string returns null.
-                            model.DepartmentName = Convert.ToString(oReader["DepartmentName"] != DBNull.Value ? oReader["DepartmentName"].ToString() : null);
-                            model.InstitutionName = Convert.ToString(oReader["InstitutionName"] != DBNull.Value ? oReader["InstitutionName"].ToString() : null);
-                            model.Degree = Convert.ToString(oReader["Degree"] != DBNull.Value ? oReader["Degree"].ToString() : null);
-                            model.State = Convert.ToString(oReader["State"] != DBNull.Value ? oReader["State"].ToString() : null);
-                            model.City = Convert.ToString(oReader["City"] != DBNull.Value ? oReader["City"].ToString() : null);
-                            model.Country = Convert.ToString(oReader["Country"] != DBNull.Value ? oReader["Country"].ToString() : null);
+                            // NULL text columns stay null.
+                            model.DepartmentName = oReader["DepartmentName"] != DBNull.Value ? oReader["DepartmentName"].ToString() : null;
+                            model.InstitutionName = oReader["InstitutionName"] != DBNull.Value ? oReader["InstitutionName"].ToString() : null;
+                            model.Degree = oReader["Degree"] != DBNull.Value ? oReader["Degree"].ToString() : null;
+                            model.State = oReader["State"] != DBNull.Value ? oReader["State"].ToString() : null;
+                            model.City = oReader["City"] != DBNull.Value ? oReader["City"].ToString() : null;
+                            model.Country = oReader["Country"] != DBNull.Value ? oReader["Country"].ToString() : null;
                             // Dates are read back as strings in the server culture's ToString
                             // format, not as DateTime.
-                            model.StartDate = Convert.ToString(oReader["StartDate"] != DBNull.Value ? oReader["StartDate"].ToString() : null);
-                            model.EndDate = Convert.ToString(oReader["EndDate"] != DBNull.Value ? oReader["EndDate"].ToString() : null);
+                            model.StartDate = oReader["StartDate"] != DBNull.Value ? oReader["StartDate"].ToString() : null;
+                            model.EndDate = oReader["EndDate"] != DBNull.Value ? oReader["EndDate"].ToString() : null;
                             // A NULL flag reads as false.
                             model.IscheckBox = Convert.ToBoolean(oReader["IsCheckBox"] == DBNull.Value ? false : oReader["IsCheckBox"]);
                             list.Add(model);

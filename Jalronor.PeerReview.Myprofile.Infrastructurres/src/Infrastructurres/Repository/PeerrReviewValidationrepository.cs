@@ -100,13 +100,11 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
                             // apart from a plain failure.
                             if (result == "Duplicate")
                             {
-                                result = "Duplicate";
                                 return result;
                             }
                             else if (result == "Updated" || result== "Inserted")
                             {
-                                result = "true";
-                                return result;
+                                return "true";
                             }
                         }
 
@@ -115,8 +113,7 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
             }
             catch (Exception)
             {
-                result = "false";
-                return result;
+                return "false";
             }
             return result;
         }

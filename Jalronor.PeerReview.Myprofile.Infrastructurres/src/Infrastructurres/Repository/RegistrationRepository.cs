@@ -315,7 +315,6 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
             MailAddress from = new MailAddress(MailConfig.FromMail, MailConfig.display);
             MailAddress to = new MailAddress(emailId);
 
-            var password = MailConfig.Password;
             string subject = MailConfig.Subjects;
             string templatePath = MailConfig.forgotPath;
             string path = MailConfig.ImagePath;
@@ -460,7 +459,6 @@ namespace Jalronor.PeerReview.Myprofile.Infrastructurres.Repository
         /// </summary>
         public bool ForgotPassword(string EmailId, string password)
         {
-            var status = string.Empty;
             using (var connection = new SqlConnection(_connectionString))
             {
                 connection.Open();

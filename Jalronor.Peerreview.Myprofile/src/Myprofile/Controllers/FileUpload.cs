@@ -20,7 +20,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         public async Task<ActionResult> UploadAttachedFiles(IFormFile file, int UserID)
         {
 
-            string FilePath = Path.Combine(BasePath.ToString(), UserID.ToString());
+            string FilePath = Path.Combine(BasePath, UserID.ToString());
 
 
             try
@@ -79,7 +79,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         [HttpGet("listFiles")]
         public IActionResult ListUserFiles(int userId)
         {
-            string userFolder = Path.Combine(BasePath.ToString(), userId.ToString());
+            string userFolder = Path.Combine(BasePath, userId.ToString());
             if (!Directory.Exists(userFolder))
             {
                 return NotFound("User folder not found.");
@@ -97,7 +97,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         [HttpGet("getFile")]
         public IActionResult GetFile(int userId, string fileName)
         {
-            var userFolder = Path.Combine(BasePath.ToString(), userId.ToString());
+            var userFolder = Path.Combine(BasePath, userId.ToString());
             var filePath = Path.Combine(userFolder, fileName);
 
             if (!IsInsideFolder(userFolder, filePath))
@@ -114,7 +114,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         {
 
             // Path to the user's folder and file
-            var userFolder = Path.Combine(BasePath.ToString(), UserId.ToString());
+            var userFolder = Path.Combine(BasePath, UserId.ToString());
             var filePath = Path.Combine(userFolder, filename);
 
             if (!IsInsideFolder(userFolder, filePath))

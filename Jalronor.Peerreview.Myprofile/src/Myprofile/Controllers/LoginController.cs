@@ -56,8 +56,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         [HttpPost("ValidateData")]
         public IActionResult ValidateData([FromForm] string EmailId, [FromForm] string Password)
         {
-            var data = new object();
-            data = _serv.ValidateData(EmailId, Password);
+            var data = _serv.ValidateData(EmailId, Password);
             return Ok(data);
         }
         [HttpGet("Lookup")]

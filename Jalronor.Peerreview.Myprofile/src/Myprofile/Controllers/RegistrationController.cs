@@ -178,7 +178,7 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
             }
 
             var tokenMail = _reji.ValidateMailOnTokenForgotPassword(Token);
-            if (!string.Equals(Convert.ToString(tokenMail), EmailId, StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(tokenMail, EmailId, StringComparison.OrdinalIgnoreCase))
             {
                 return Ok(false);
             }
