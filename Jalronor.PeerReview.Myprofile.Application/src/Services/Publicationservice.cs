@@ -10,21 +10,21 @@ namespace Jalronor.PeerReview.Myprofile.Application.Services
     /// </summary>
     public class Publicationservice:IPublication
     {
-        public readonly IPublicationRepository _regi;
-        public Publicationservice(IPublicationRepository regi)
+        public readonly IPublicationRepository _repo;
+        public Publicationservice(IPublicationRepository repo)
         {
-            _regi = regi;
+            _repo = repo;
         }
         public Publication GetPublication(int Id)
         {
-            return _regi.GetPublication(Id);
+            return _repo.GetPublication(Id);
         }
         /// <summary>
         /// The bool result comes from the repository, and no exception is caught here.
         /// </summary>
         public bool InsertPublication(Publication publication)
         {
-            return _regi.InsertPublication(publication);
+            return _repo.InsertPublication(publication);
         }
     }
 }

@@ -25,13 +25,13 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         {
             // The service is called before the identifier is checked, so it runs even when OrcidId
             // is null or empty, and its result is then dropped.
-            var scope = _auto.GetReviewByOrcid(OrcidId);
+            var data = _auto.GetReviewByOrcid(OrcidId);
 
             // A missing identifier still gets status 200 with the body false, not an error status,
             // so clients must check the body's type.
             if (!string.IsNullOrEmpty(OrcidId))
             {
-                return Ok(scope);
+                return Ok(data);
             }
             return Ok(false);
         }
@@ -42,30 +42,30 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         public IActionResult GetAutoManulData(string OrcidId)
         {
             // The lookup runs before the check here too, as in the review action.
-            var scope = _auto.GetWorksByOrcid(OrcidId);
+            var data = _auto.GetWorksByOrcid(OrcidId);
             if (!string.IsNullOrEmpty(OrcidId))
             {
-                return Ok(scope);
+                return Ok(data);
             }
             return Ok(false);
         }
         [HttpGet("GetBook")]
         public IActionResult GetBookData(string OrcidId)
         {
-            var scope = _auto.GetBookByOrcid(OrcidId);
+            var data = _auto.GetBookByOrcid(OrcidId);
             if (!string.IsNullOrEmpty(OrcidId))
             {
-                return Ok(scope);
+                return Ok(data);
             }
             return Ok(false);
         }
         [HttpGet("GetConference")]
         public IActionResult GetConferenceData(string OrcidId)
         {
-            var scope = _auto.GetConferenceByOrcid(OrcidId);
+            var data = _auto.GetConferenceByOrcid(OrcidId);
             if (!string.IsNullOrEmpty(OrcidId))
             {
-                return Ok(scope);
+                return Ok(data);
             }
             return Ok(false);
         }

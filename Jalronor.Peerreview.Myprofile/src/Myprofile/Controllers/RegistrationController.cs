@@ -163,8 +163,8 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
         [HttpGet("GetOrcid")]
         public IActionResult Getorcid(int UserId)
         {
-            var basicuser = _reji.Getorcid(UserId);
-            return Ok(basicuser);
+            var orcid = _reji.Getorcid(UserId);
+            return Ok(orcid);
         }
 
 
@@ -233,14 +233,14 @@ namespace Jalronor.Peerreview.Myprofile.Controllers
                 return BadRequest("Please enter a valid ID.");
             }
 
-            var user = _reji.GetColour(userId);
+            var colours = _reji.GetColour(userId);
 
-            if (user == null)
+            if (colours == null)
             {
                 return NotFound("No data found for the given user ID.");
             }
 
-            return Ok(user);
+            return Ok(colours);
         }
 
 
