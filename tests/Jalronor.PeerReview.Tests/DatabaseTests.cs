@@ -6,12 +6,12 @@ using Xunit;
 
 namespace Jalronor.PeerReview.Tests
 {
-    /// <summary>Jobs that reach the database through the API's controllers (SQL Server stand-in).</summary>
+    /// <summary>Endpoints that reach the database through the API's controllers (SQL Server stand-in).</summary>
     [Collection("api")]
-    public class DbJobsTests
+    public class DatabaseTests
     {
         readonly Api api;
-        public DbJobsTests(Api api) => this.api = api;
+        public DatabaseTests(Api api) => this.api = api;
 
         static async Task<JsonElement> Login(HttpClient http, string email, string password) =>
             await Api.Json(await http.PostAsync("api/Login/ValidateLogin", Api.Form("Username", email, "Password", password)));

@@ -7,12 +7,12 @@ using Xunit;
 
 namespace Jalronor.PeerReview.Tests
 {
-    /// <summary>Jobs whose host is files alone: the folders named in appsettings.json.</summary>
+    /// <summary>Endpoints whose host is files alone: the folders named in appsettings.json.</summary>
     [Collection("api")]
-    public class FilesJobsTests
+    public class FilesTests
     {
         readonly Api api;
-        public FilesJobsTests(Api api) => this.api = api;
+        public FilesTests(Api api) => this.api = api;
 
         static MultipartFormDataContent Files(string field, params (string name, string text)[] files)
         {

@@ -9,15 +9,15 @@ using Xunit;
 namespace Jalronor.PeerReview.Tests
 {
     /// <summary>
-    /// Jobs that reach servers outside the program: mail through a fake SMTP server from NuGet on the
+    /// Endpoints that reach servers outside the program: mail through a fake SMTP server from NuGet on the
     /// configured port, ORCID and DOI through the stand-ins of stubs/.
     /// </summary>
     [Collection("api")]
-    public class HostsJobsTests : IDisposable
+    public class HostsTests : IDisposable
     {
         readonly Api api;
         readonly SimpleSmtpServer smtp = SimpleSmtpServer.Start(MailConfig.SmtpPort);
-        public HostsJobsTests(Api api) => this.api = api;
+        public HostsTests(Api api) => this.api = api;
         public void Dispose() => smtp.Dispose();
 
         MimeMessage MailTo(string email) => smtp.ReceivedEmail

@@ -8,10 +8,10 @@ namespace Jalronor.PeerReview.Tests
 {
     /// <summary>Public calls with no controller, through the services and repository the program's own DI hands out.</summary>
     [Collection("api")]
-    public class ServiceJobsTests
+    public class ServiceTests
     {
         readonly Api api;
-        public ServiceJobsTests(Api api) => this.api = api;
+        public ServiceTests(Api api) => this.api = api;
 
         static ManuscriptReview Manuscript(int user, int id, string manuscriptId, string journal) => new ManuscriptReview
         {
